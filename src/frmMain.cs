@@ -206,6 +206,7 @@ namespace TorrentFeed2
 						request.Referer="";
 						StreamReader strm=new StreamReader(request.GetResponse().GetResponseStream());
 						returnvalue=strm.ReadToEnd().Replace("\n","");
+						strm.Close();
 						break;
 					}	
 					default:

@@ -243,6 +243,7 @@ namespace TorrentFeed2
 			this.chkIE.Size = new System.Drawing.Size(208, 24);
 			this.chkIE.TabIndex = 11;
 			this.chkIE.Text = "use Internet Explorer Proxy Settings";
+			this.chkIE.CheckedChanged += new System.EventHandler(this.chkIE_CheckedChanged);
 			// 
 			// grpInternet
 			// 
@@ -455,6 +456,7 @@ namespace TorrentFeed2
 			this.trkShowtime.Size = new System.Drawing.Size(384, 45);
 			this.trkShowtime.TabIndex = 6;
 			this.trkShowtime.Value = 10;
+			this.trkShowtime.Scroll += new System.EventHandler(this.trkShowtime_Scroll);
 			// 
 			// lblShowtime
 			// 
@@ -475,6 +477,7 @@ namespace TorrentFeed2
 			this.trkTransparancy.TabIndex = 0;
 			this.trkTransparancy.TickFrequency = 5;
 			this.trkTransparancy.Value = 100;
+			this.trkTransparancy.Scroll += new System.EventHandler(this.trkTransparancy_Scroll);
 			// 
 			// lblTransparancy
 			// 
