@@ -64,8 +64,6 @@ namespace TorrentFeed2.Tests
 			}
 			this.server.BeginGetContext(this.Serve, null);
 			byte[] body = this.Feed(context.Request.Url.AbsolutePath.TrimStart('/'));
-			context.Response.KeepAlive = false;
-			context.Response.ContentLength64 = body.Length;
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();
 		}
@@ -145,19 +143,20 @@ namespace TorrentFeed2.Tests
 		public void GetNewestTorrentsShowsEachNewOneAndStoresIt()
 		{
 			frmMain main = Start();
+			Options(main).anime = true;
 			Options(main).movies = true;
 			Options(main).tv = true;
 			Options(main).show = 1;
 			Click(main, "&Get newest torrents now");
 			DataTable stored = main.dsTorrents.Tables["myDGTorrents"];
 			Assert.Equal(new string[] { "Date", "Time", "Name", "Size", "Torrent Type", "Quality", "Torrent URL", "Info" }, stored.Columns.Cast<DataColumn>().Select(column => column.ColumnName));
-			Assert.Equal(new string[] { "Night Train", "Harbour Lights", "Open Field", "Quiet Street S01E01", "Quiet Street S01E02" }, stored.Rows.Cast<DataRow>().Select(row => row["Name"]));
-			Assert.Equal("700 MB", stored.Rows[0]["Size"]);
-			Assert.EndsWith("/movies1.torrent", (string)stored.Rows[0]["Torrent URL"]);
+			Assert.Equal(new string[] { "Mecha Pilots 01", "Mecha Pilots 02", "Night Train", "Harbour Lights", "Open Field", "Quiet Street S01E01", "Quiet Street S01E02" }, stored.Rows.Cast<DataRow>().Select(row => row["Name"]));
+			Assert.Equal("700 MB", stored.Rows[2]["Size"]);
+			Assert.EndsWith("/movies1.torrent", (string)stored.Rows[2]["Torrent URL"]);
 			Assert.True(Field<MenuItem>(main, "menuItem6").Enabled);
-			WaitFor(() => Field<int>(main, "current") == 5);
+			WaitFor(() => Field<int>(main, "current") == 7);
 			frmShow popup = Field<frmShow>(main, "currentTorrent");
-			Assert.Equal("Torrent 5 of 5 torrents", popup.Text);
+			Assert.Equal("Torrent 7 of 7 torrents", popup.Text);
 			Assert.Equal("Name: Quiet Street S01E02", popup.lblName.Text);
 			Assert.Equal("Size: 351 MB", popup.lblSize.Text);
 			Assert.Equal(1, popup.displaylength);
