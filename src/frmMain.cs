@@ -10,6 +10,7 @@ namespace TorrentFeed2
 	using System.Text.RegularExpressions;
 	using System.Threading;
 	using System.Diagnostics;
+	using System.Runtime.CompilerServices;
 	
 
 	public class frmMain : System.Windows.Forms.Form
@@ -183,6 +184,10 @@ namespace TorrentFeed2
 		{
 			try
 			{
+				if(this.CancelShowTorrents)
+				{
+					return "false";
+				}
 				switch(type)
 				{
 						//Normales verfahren 
@@ -219,7 +224,9 @@ namespace TorrentFeed2
 			{
 				MessageBox.Show(e.Message,"Proxy error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				AppOptions.ShowDialog();
-				GetTorrents();
+				//The run under way stops, and a new one starts once it is over.
+				this.CancelShowTorrents=true;
+				this.BeginInvoke(new MethodInvoker(this.GetTorrents));
 				returnvalue="false";
 			}
 			return returnvalue;
@@ -278,6 +285,12 @@ namespace TorrentFeed2
 				if(AppOptions.torrents_used==true)
 				{
 					Torrents.Load(this.GetURL(Sites.PtorrentsUrl,1));
+				}
+				//A failed fetch gave up this run: the new one shows the torrents
+				if(this.CancelShowTorrents)
+				{
+					this.CancelShowTorrents=false;
+					return;
 				}
 				this.myView=new DataView();
 				this.myView=Torrents.description.DefaultView;
@@ -453,6 +466,9 @@ namespace TorrentFeed2
 			}
 			catch(Exception err)
 			{
+				this.tmUpdate.Start();
+				notifyIcon2.Visible=false;
+				notifyIcon1.Visible=true;
 				MessageBox.Show(err.Message);
 			}
 		}
@@ -477,6 +493,11 @@ namespace TorrentFeed2
 		}
 		private void ShowTorrents()
 		{
+			//The timer of an earlier run stops showing its rows.
+			if(this.stateTimer!=null)
+			{
+				this.stateTimer.Dispose();
+			}
 			if(this.myView.Table.Rows.Count>0)
 			{
 				this.current=0;
@@ -491,6 +512,8 @@ namespace TorrentFeed2
 				this.stateTimer = new System.Threading.Timer(timerDelegate,null,0,-1);
 			}
 		}
+		//The callbacks overlap while a popup shows: they show their rows one at a time.
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void DisplayRow(Object o)
 		{
 			if(this.current==-1)
@@ -521,7 +544,7 @@ namespace TorrentFeed2
 			else if(this.current<this.myView.Table.Rows.Count)
 			{
 				this.currentTorrent= new frmShow(AppOptions.show);
-				DataRow row=this.myView.Table.Rows[this.current];
+				DataRow row=this.myView[this.current].Row;
 				int d=1;
 
 				currentTorrent.displaylength=AppOptions.show;
@@ -530,7 +553,7 @@ namespace TorrentFeed2
 				this.currentTorrent.Text="Torrent " + (this.current+1) + " of " + this.max + " torrents";
 				if(d==1)
 				{
-					Sites.PlastUpdate=Convert.ToDateTime(row[0]);
+					Sites.PlastUpdate=Convert.ToDateTime(this.myView[0][0]);
 				}
 			
 				try
@@ -625,7 +648,7 @@ namespace TorrentFeed2
 				FileInfo fi=new FileInfo(Application.StartupPath + "\\updated.txt");
 				fi.Delete();
 				fi=new FileInfo(Application.StartupPath + "\\Updaterupdated.exe");
-				fi.CopyTo("Updater.exe",true);
+				fi.CopyTo(Application.StartupPath + "\\Updater.exe",true);
 				fi.Delete();
 			}
 			Process.Start(Application.StartupPath+ "\\updater.exe");
@@ -638,7 +661,7 @@ namespace TorrentFeed2
 				FileInfo fi=new FileInfo(Application.StartupPath + "\\updated.txt");
 				fi.Delete();
 				fi=new FileInfo(Application.StartupPath + "\\Updaterupdated.exe");
-				fi.CopyTo("Updater.exe",true);
+				fi.CopyTo(Application.StartupPath + "\\Updater.exe",true);
 				fi.Delete();
 			}
 		}

@@ -945,12 +945,13 @@ namespace TorrentFeed2
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
-			// All four manual proxy fields are required unless the system proxy is chosen. When it
-			// is chosen, the fields are still copied below as they stand.
+			// All four manual proxy fields are required, the port as a number, unless the system proxy
+			// is chosen. When it is chosen, the fields are still copied below as they stand.
 			if (chkIE.Checked == false)
 			{
 				//no settings given
-				if (this.txtProxy.Text == "" || this.txtProxyPort.Text == "" || this.txtProxyUser.Text == "" || this.txtProxyPass.Text == "")
+				int number;
+				if (this.txtProxy.Text == "" || !int.TryParse(this.txtProxyPort.Text, out number) || this.txtProxyUser.Text == "" || this.txtProxyPass.Text == "")
 				{
 					MessageBox.Show("Please enter all proxy information!", "Not all settings filled", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;	
@@ -960,9 +961,8 @@ namespace TorrentFeed2
 			//assigne values to variables
 			this.useIE = this.chkIE.Checked;
 			this.server = this.txtProxy.Text;
-			// Text that is not a number throws FormatException here. When the system proxy is
-			// used, an empty port box also throws.
-			this.port = Convert.ToInt32(this.txtProxyPort.Text);
+			// Text that is not a number, which only the system proxy lets through, gives port 0.
+			int.TryParse(this.txtProxyPort.Text, out this.port);
 			this.user = this.txtProxyUser.Text;
 			this.pass = this.txtProxyPass.Text;
 			this.anime = this.chkAnime.Checked;
@@ -987,6 +987,7 @@ namespace TorrentFeed2
 				run.SetValue("TorrentFeed2",Application.StartupPath + @"\updater.exe");
 			else
 				run.SetValue("TorrentFeed2","");
+			run.Close();
 			// The form is hidden, not closed, so the owner can still read the public fields and
 			// call WriteOptions.
 			this.Hide();

@@ -16,6 +16,8 @@ namespace TorrentFeed2
 
         public double transparancy = 100;
 
+        private System.Threading.Timer timerItem;
+
         private System.ComponentModel.Container components = null;
 
         public frmShow(int pShow)
@@ -118,6 +120,7 @@ namespace TorrentFeed2
             System.Net.WebClient wc = new System.Net.WebClient();
             string tp = System.Windows.Forms.Application.StartupPath + "\\download" + this.Text.Substring(8, 2).Trim() + ".torrent";
             wc.DownloadFile(url, tp);
+            wc.Dispose();
             System.Diagnostics.Process.Start(tp);
         }
 
@@ -125,14 +128,16 @@ namespace TorrentFeed2
         {
             this.Opacity = transparancy;
             System.Threading.TimerCallback timerDelegate = new System.Threading.TimerCallback(CloseTorrentWindow);
-            System.Threading.Timer timerItem = new System.Threading.Timer(timerDelegate, null, displaylength * 1000, 100000);
+            this.timerItem = new System.Threading.Timer(timerDelegate, null, displaylength * 1000, 100000);
         }
 
         public void CloseTorrentWindow(object stateInfo)
         {
+            // This runs on a pool thread: the popup is closed on the thread that shows it.
+            this.timerItem.Dispose();
             if (this.Visible)
             {
-                this.Close();
+                this.BeginInvoke(new System.Windows.Forms.MethodInvoker(this.Close));
             }
         }
 

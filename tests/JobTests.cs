@@ -150,17 +150,20 @@ namespace TorrentFeed2.Tests
 			Click(main, "&Get newest torrents now");
 			DataTable stored = main.dsTorrents.Tables["myDGTorrents"];
 			Assert.Equal(new string[] { "Date", "Time", "Name", "Size", "Torrent Type", "Quality", "Torrent URL", "Info" }, stored.Columns.Cast<DataColumn>().Select(column => column.ColumnName));
-			Assert.Equal(new string[] { "Mecha Pilots 01", "Mecha Pilots 02", "Night Train", "Harbour Lights", "Open Field", "Quiet Street S01E01", "Quiet Street S01E02" }, stored.Rows.Cast<DataRow>().Select(row => row["Name"]));
+			Assert.Equal(new string[] { "Mecha Pilots 01", "Mecha Pilots 02", "Night Train", "Harbour Lights", "Open Field", "Quiet Street S01E02", "Quiet Street S01E01" }, stored.Rows.Cast<DataRow>().Select(row => row["Name"]));
 			Assert.Equal("700 MB", stored.Rows[2]["Size"]);
 			Assert.EndsWith("/movies1.torrent", (string)stored.Rows[2]["Torrent URL"]);
 			Assert.True(Field<MenuItem>(main, "menuItem6").Enabled);
+			// The popups show the newest first, whatever the feeds' order, and the last update is the newest.
 			WaitFor(() => Field<int>(main, "current") == 7);
 			frmShow popup = Field<frmShow>(main, "currentTorrent");
 			Assert.Equal("Torrent 7 of 7 torrents", popup.Text);
-			Assert.Equal("Name: Quiet Street S01E02", popup.lblName.Text);
-			Assert.Equal("Size: 351 MB", popup.lblSize.Text);
+			Assert.Equal("Name: Mecha Pilots 01", popup.lblName.Text);
+			Assert.Equal("Size: 175 MB", popup.lblSize.Text);
 			Assert.Equal(1, popup.displaylength);
 			Assert.Equal(Convert.ToDateTime("Tue, 04 Aug 2026 21:00:00 GMT"), Sites(main).PlastUpdate);
+			// One popup at a time, and each closes when its time is up.
+			WaitFor(() => !Application.OpenForms.OfType<frmShow>().Any(form => form.Text.EndsWith(" of 7 torrents")));
 		}
 
 		[Fact]
@@ -169,11 +172,17 @@ namespace TorrentFeed2.Tests
 			frmMain main = Start();
 			Options(main).movies = true;
 			Options(main).show = 1;
+			GetTorrentsQuietly(main);
+			WaitFor(() => Field<int>(main, "current") == 1);
 			Sites(main).PlastUpdate = new DateTime(2026, 9, 1);
 			Click(main, "&Get newest torrents now");
-			Assert.Equal(0, main.dsTorrents.Tables.Count);
+			Assert.Equal(3, main.dsTorrents.Tables["myDGTorrents"].Rows.Count);
 			WaitFor(() => Sites(main).PlastUpdate > new DateTime(2026, 9, 1));
 			Assert.Equal("No new torrents since last update!", Field<frmShow>(main, "currentTorrent").Text);
+			// The timer of the run before shows nothing more.
+			DateTime shown = Sites(main).PlastUpdate;
+			Thread.Sleep(3000);
+			Assert.Equal(shown, Sites(main).PlastUpdate);
 		}
 
 		[Fact]
@@ -205,7 +214,7 @@ namespace TorrentFeed2.Tests
 			LinkLabel name = Field<frmShow>(main, "currentTorrent").lblName;
 			// After the download the shell is handed the file, which Mono refuses for a document.
 			Record.Exception(() => typeof(LinkLabel).GetMethod("OnLinkClicked", Members).Invoke(name, new object[] { new LinkLabelLinkClickedEventArgs(name.Links[0]) }));
-			Assert.Equal(this.Feed("anime1.torrent"), File.ReadAllBytes(file));
+			Assert.Equal(this.Feed("anime2.torrent"), File.ReadAllBytes(file));
 		}
 
 		[Fact]
@@ -240,7 +249,7 @@ namespace TorrentFeed2.Tests
 			Assert.Equal(Sites(main).PlastUpdate, Sites(next).PlastUpdate);
 			Assert.True(Field<MenuItem>(next, "menuItem6").Enabled);
 			DataTable stored = next.dsTorrents.Tables["myDGTorrents"];
-			Assert.Equal(new object[] { "Quiet Street S01E01", "Quiet Street S01E02" }, stored.Rows.Cast<DataRow>().Select(row => row["Name"]));
+			Assert.Equal(new object[] { "Quiet Street S01E02", "Quiet Street S01E01" }, stored.Rows.Cast<DataRow>().Select(row => row["Name"]));
 			Assert.Equal("Torrent URL", stored.Columns[6].ColumnName);
 			// The same torrents again: no name is stored twice.
 			Sites(next).PlastUpdate = new DateTime(2026, 1, 1);
@@ -257,6 +266,11 @@ namespace TorrentFeed2.Tests
 			Click(main, "&Settings...");
 			frmOptions options = Options(main);
 			Assert.Equal("0", Field<TextBox>(options, "txtProxyPort").Text);
+			// With the system proxy, the port box needs no number.
+			Field<TextBox>(options, "txtProxyPort").Text = "";
+			Field<Button>(options, "btnSave").PerformClick();
+			Assert.False(options.Visible);
+			Click(main, "&Settings...");
 			Field<CheckBox>(options, "chkIE").Checked = false;
 			Field<TextBox>(options, "txtProxy").Text = "proxy.example";
 			Field<TextBox>(options, "txtProxyPort").Text = "3128";
@@ -325,12 +339,13 @@ namespace TorrentFeed2.Tests
 			{
 				Click(Start(), "&Check for online update");
 				WaitFor(() => File.Exists(Path.Combine(this.folder, "updater.ran")));
-				Assert.Equal("new updater", File.ReadAllText(Path.Combine(this.folder, "Updater.exe")));
+				Assert.Equal("new updater", File.ReadAllText(Path.Combine(program, "Updater.exe")));
 				Assert.False(File.Exists(Path.Combine(program, "updated.txt")) || File.Exists(Path.Combine(program, "Updaterupdated.exe")));
 			}
 			finally
 			{
 				File.Delete(Path.Combine(program, "updater.exe"));
+				File.Delete(Path.Combine(program, "Updater.exe"));
 			}
 		}
 
