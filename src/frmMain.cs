@@ -292,7 +292,6 @@ namespace TorrentFeed2
 					this.CancelShowTorrents=false;
 					return;
 				}
-				this.myView=new DataView();
 				this.myView=Torrents.description.DefaultView;
 				this.myView.Sort="Date DESC";
 				newTorrents=new DataTable("newTorrents");
@@ -419,7 +418,7 @@ namespace TorrentFeed2
 							string[] header=rw[0].ToString().Split(":".ToCharArray(),2);
 							myRow["Date"]=header[0].Remove(header[0].Length-3,3);
 							header=rw[0].ToString().Split(" ".ToCharArray(),20);
-							myRow["Time"]=header[header.Length-1].ToString();
+							myRow["Time"]=header[header.Length-1];
 							myRow["Size"]=rw[5].ToString();
 							myRow["Torrent Type"]=rw[3].ToString();
 							myRow["Quality"]=rw[6].ToString();
@@ -431,12 +430,11 @@ namespace TorrentFeed2
 								name=rw[4].ToString().Split(":".ToCharArray(),2);
 								myRow["Name"]=name[1].Trim();
 							}
-							catch(Exception err)
+							catch(Exception)
 							{
-								string errs = err.Message;
 								myRow["Name"]=rw[4];
 							}
-								if(dsTorrents.Tables["myDGTorrents"].Rows.Contains(myRow["Name"]).ToString()!="True")
+								if(!dsTorrents.Tables["myDGTorrents"].Rows.Contains(myRow["Name"]))
 								{
 									dsTorrents.Tables["myDGTorrents"].Rows.Add(myRow);
 								}
@@ -478,7 +476,6 @@ namespace TorrentFeed2
 			AppOptions=new frmOptions();
 			AppOptions.LoadOptions();
 			DBWindow= new frmDBShow();
-			dsTorrents=new DataSet();
 			dsTorrents=DBWindow.LoadDatabase();
 			if(dsTorrents.Tables.Count>0)
 			{
@@ -536,8 +533,7 @@ namespace TorrentFeed2
 				this.currentTorrent.transparancy=AppOptions.transparancy;
 				this.currentTorrent.displaylength=AppOptions.show;
 				this.currentTorrent.TopLevel=true;
-				Rectangle fenster= new Rectangle();
-				fenster = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;  
+				Rectangle fenster=System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;  
 				currentTorrent.Location = new System.Drawing.Point(fenster.Width-this.currentTorrent.Width,fenster.Height-this.currentTorrent.Height);
 				currentTorrent.ShowDialog();
 			}
@@ -545,16 +541,12 @@ namespace TorrentFeed2
 			{
 				this.currentTorrent= new frmShow(AppOptions.show);
 				DataRow row=this.myView[this.current].Row;
-				int d=1;
 
 				currentTorrent.displaylength=AppOptions.show;
 			
 
 				this.currentTorrent.Text="Torrent " + (this.current+1) + " of " + this.max + " torrents";
-				if(d==1)
-				{
-					Sites.PlastUpdate=Convert.ToDateTime(this.myView[0][0]);
-				}
+				Sites.PlastUpdate=Convert.ToDateTime(this.myView[0][0]);
 			
 				try
 				{
@@ -577,21 +569,19 @@ namespace TorrentFeed2
 				}
 				currentTorrent.transparancy=AppOptions.transparancy;
 				currentTorrent.TopLevel=true;
-				Rectangle fenster= new Rectangle();
-				fenster = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;  
+				Rectangle fenster=System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;  
 				currentTorrent.Location = new System.Drawing.Point(fenster.Width-this.currentTorrent.Width,fenster.Height-this.currentTorrent.Height);
 				this.current=this.current+1;
 				if(AppOptions.regex.Length>0)
 				{
-					string maPatt = AppOptions.regex;
-					Regex reFind=new Regex(maPatt, RegexOptions.IgnoreCase );
+					Regex reFind=new Regex(AppOptions.regex, RegexOptions.IgnoreCase );
 					Match myMatch=reFind.Match(currentTorrent.lblName.Text);
 					if(myMatch.Success)
 					{
 						WebClient Client = new WebClient();
-						string fileName=Application.StartupPath + "\\download" + (this.currentTorrent.Text.Substring(8,2)).Trim() + ".torrent";
+						string fileName=Application.StartupPath + "\\download" + this.currentTorrent.Text.Substring(8,2).Trim() + ".torrent";
 						Client.DownloadFile(currentTorrent.url,fileName);
-						Process process = Process.Start(fileName);
+						Process.Start(fileName);
 					}
 				}
 				else
