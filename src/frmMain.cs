@@ -295,12 +295,12 @@ namespace TorrentFeed2
 				this.myView=Torrents.description.DefaultView;
 				this.myView.Sort="Date DESC";
 				newTorrents=new DataTable("newTorrents");
-				int rowsCount=Torrents.description.Columns.Count;
+				int torrentsColsCount=Torrents.description.Columns.Count;
 				int colsCount=newTorrents.Columns.Count;
 				newTorrents.Columns.Add("Date");
-				if(colsCount<rowsCount)
+				if(colsCount<torrentsColsCount)
 				{
-					for( int j=0; j<=((rowsCount-colsCount)-1);j++)
+					for( int j=0; j<=((torrentsColsCount-colsCount)-1);j++)
 					{
 						newTorrents.Columns.Add();
 					}

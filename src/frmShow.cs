@@ -118,10 +118,10 @@ namespace TorrentFeed2
         void lblName_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
             System.Net.WebClient wc = new System.Net.WebClient();
-            string tp = System.Windows.Forms.Application.StartupPath + "\\download" + this.Text.Substring(8, 2).Trim() + ".torrent";
-            wc.DownloadFile(url, tp);
+            string fileName = System.Windows.Forms.Application.StartupPath + "\\download" + this.Text.Substring(8, 2).Trim() + ".torrent";
+            wc.DownloadFile(url, fileName);
             wc.Dispose();
-            System.Diagnostics.Process.Start(tp);
+            System.Diagnostics.Process.Start(fileName);
         }
 
         private void frmShow_Load(System.Object sender, System.EventArgs e)
